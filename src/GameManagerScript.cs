@@ -358,7 +358,7 @@ private string AdMobKey = "ca-app-pub-0000000000000000/0000000000";
 				GamePlay.SetActive (true);
 				GamePlay_UI.SetActive (true);
 				
-				GamePlay.GetComponent<GamePlayManager> ().currentLevelIndex = levelnumber - 1;
+				GamePlay.GetComponent<GamePlayManager> ().currentLevelIndex = levelnumber - 2;
 				GamePlay.GetComponent<GamePlayManager> ().changeLevel ();
 			
 		}
