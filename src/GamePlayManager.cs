@@ -39,8 +39,8 @@ public class GamePlayManager : MonoBehaviour
 	void OnEnable(){
 		if (Player != null) {
 						Player.rigidbody.isKinematic = true;
+						Player.rigidbody.isKinematic = false;
 				}
-				Player.rigidbody.isKinematic = false;
 				
 				if (PlayerPrefs.GetInt ("MusicOnOff") == 1) {
 			  		managerScript.musicGameOn ();
@@ -56,9 +56,9 @@ public class GamePlayManager : MonoBehaviour
 		}
 		
 		if (!PlayerPrefs.HasKey (KeyConstant.KeyTutorial)) {
-			PlayerPrefs.SetInt (KeyConstant.KeyTutorial, 1);
-		} else {
 			PlayerPrefs.SetInt (KeyConstant.KeyTutorial, 0);
+		} else {
+			PlayerPrefs.SetInt (KeyConstant.KeyTutorial, 1);
 		}
 				
 		buttonHeight = Screen.height / 5;

@@ -131,6 +131,12 @@ public class GameTests
 		Assert.Equal("100 Moves", Moves);
 		Assert.True(play.tutorial_1.gameObject.activeSelf);
 		Assert.Equal(1, play.tutorial_1.GetInteger("State"));
+		Do("GamePlay changeLevel", "GamePlay changeLevel", "GamePlay changeLevel");
+		Assert.True(play.tutorial_3.gameObject.activeSelf);
+		manager = Program.Start();
+		PlayLevel(1);
+		Do("GamePlay changeLevel");
+		Assert.False(play.tutorial_1.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -205,6 +211,8 @@ public class GameTests
 	[Fact]
 	public void PauseStopsTimeAndResumeBringsTheGameBack()
 	{
+		manager.GamePlay.SetActive(true);
+		Assert.True(manager.gameBackgroundMusic_1.isPlaying);
 		PlayLevel(1);
 		Do("GameManager btnPauseMenuClicked");
 		Assert.Equal("PauseMenu", Shown);
