@@ -151,7 +151,7 @@ public class GamePlayManager : MonoBehaviour
 		PlayerPrefs.SetInt (KeyConstant.KeyPower1, totalPower);
 		Vector3 makenewPos = Player.transform.position;
 		makenewPos.x = makenewPos.x + 2;
-		GameObject obj=(GameObject)Instantiate(PowerBall,makenewPos,Quaternion.identity);
+		Instantiate(PowerBall,makenewPos,Quaternion.identity);
 	}
 	public void LeftMove ()
 	{
